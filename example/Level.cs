@@ -138,11 +138,11 @@ public class Level
     }
 
     /// <summary>
-    /// Tiles stand at z = y, the cell the tiles' own Vec2To3 gives.
+    /// Tiles stand at z = 0, as on a 2D tilemap.
     /// </summary>
     public static Vector3Int Cell(Vector2Int pos)
     {
-        return new Vector3Int(pos.x, pos.y, pos.y);
+        return new Vector3Int(pos.x, pos.y, 0);
     }
 
     GameEvent Event(string name)

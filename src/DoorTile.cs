@@ -65,7 +65,7 @@ public class DoorTile : Tile, IWorldTile
     {
         int index = GetIndex(tilePos);
         // GetIndex returns -1 when x or y is not positive, and those cells are skipped.
-        if (index > 0)
+        if (index >= 0)
         {
             toggleStates[index] = false;
             tilemap.RefreshTile(Vec2To3(tilePos));
@@ -75,7 +75,7 @@ public class DoorTile : Tile, IWorldTile
     public void SaveTile(Tilemap tilemap, Vector2Int tilePos)
     {
         int index = GetIndex(tilePos);
-        if (index > 0)
+        if (index >= 0)
         {
             // Stores the current toggle state as a checkpoint that ResetTile restores.
             saveToggles[index] = toggleStates[index];
@@ -85,7 +85,7 @@ public class DoorTile : Tile, IWorldTile
     public void ResetTile(Tilemap tilemap, Vector2Int tilePos)
     {
         int index = GetIndex(tilePos);
-        if (index > 0)
+        if (index >= 0)
         {
             toggleStates[index] = saveToggles[index];
             tilemap.RefreshTile(Vec2To3(tilePos));
@@ -94,7 +94,7 @@ public class DoorTile : Tile, IWorldTile
 
     public void TickTile(Tilemap tilemap, Vector2Int tilePos, int updatePass)
     {
-        if(doorType == DoorType.BUTTON_DOOR && updatePass == EntityController.DOOR_TOGGLE)
+        if(doorType == DoorType.BUTTON_DOOR && updatePass == EntityController.DOOR_TOGGLE && GetIndex(tilePos) >= 0)
         {
             // The state flips to match the button value. A door that just closed on an entity
             // queues a door collision so that entity can be pushed.
@@ -124,7 +124,7 @@ public class DoorTile : Tile, IWorldTile
 
     public InteractionResult TryInteraction(Tilemap tilemap, Vector2Int playerPos, Vector2Int tilePos)
     {
-        if (!DoorOpen(tilePos))
+        if (!DoorOpen(tilePos) && GetIndex(tilePos) >= 0)
         {
             if(doorType == DoorType.KEY_DOOR && keyCount.value > 0)
             {
@@ -191,7 +191,7 @@ public class DoorTile : Tile, IWorldTile
     public bool DoorOpen(Vector2Int position)
     {
         int index = GetIndex(position);
-        if (index > 0)
+        if (index >= 0)
         {
             if (toggleStates[index] != defaultOpen)
             {
@@ -209,7 +209,7 @@ public class DoorTile : Tile, IWorldTile
 
     Vector3Int Vec2To3(Vector2Int vec)
     {
-        return new Vector3Int(vec.x, vec.y, vec.y);
+        return new Vector3Int(vec.x, vec.y, 0);
     }
 
     Vector2Int Vec3To2(Vector3Int vec)

@@ -51,7 +51,7 @@ public class EntityController : MonoBehaviour
             {
                 foreach (Vector2Int cell in doorCollisions)
                 {
-                    if (entityMap.value.GetTile(new Vector3Int(cell.x, cell.y, cell.y)) is IWorldTile entity)
+                    if (entityMap.value.GetTile(new Vector3Int(cell.x, cell.y, 0)) is IWorldTile entity)
                     {
                         entity.DoorCollide(entityMap.value, cell);
                     }

@@ -286,8 +286,6 @@ public class RelicTile : Tile, IWorldTile, ISlimeable
 
     Vector3Int Vec2To3(Vector2Int vec)
     {
-        // z is set to y, so both Vec2To3 helpers produce the same cells when reading and writing
-        // tiles.
-        return new Vector3Int(vec.x, vec.y, vec.y);
+        return new Vector3Int(vec.x, vec.y, 0);
     }
 }

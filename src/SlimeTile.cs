@@ -29,7 +29,7 @@ public class SlimeTile : Tile
 
     public InteractionResult TryInteraction(Tilemap tilemap, Vector2Int playerPos, Vector2Int tilePos)
     {
-        tilemap.SetTile(new Vector3Int(tilePos.x, tilePos.y, tilePos.y), null);
+        tilemap.SetTile(new Vector3Int(tilePos.x, tilePos.y, 0), null);
         return InteractionResult.ATTACK;
     }
 }

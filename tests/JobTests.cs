@@ -53,6 +53,7 @@ public class JobTests
         DoorTile door = level.doors[KEY_DOOR];
         Assert.Equal(InteractionResult.FAILURE, door.TryInteraction(level.terrain, KEY_DOOR, KEY_DOOR));
         level.keyCount.value = 1;
+        Assert.Equal(InteractionResult.FAILURE, door.TryInteraction(level.terrain, KEY_DOOR, new Vector2Int(0, 2)));
         Assert.Equal(InteractionResult.USE, door.TryInteraction(level.terrain, KEY_DOOR, KEY_DOOR));
         Assert.Equal(0, level.keyCount.value);
         Assert.Same(level.openSprite, level.terrain.GetSprite(Cell(KEY_DOOR)));

@@ -17,6 +17,8 @@ public class RuleTests
         Assert.True(open.DoorOpen(OPEN_BUTTON_DOOR));
         Assert.False(open.DoorOpen(new Vector2Int(0, 4)));
         Assert.Equal(EntityCollision.SOLID, open.GetEntityCollision(new Vector2Int(7, 0)));
+        level.terrain.SetTile(Cell(new Vector2Int(0, 4)), open);
+        Frames(1);
     }
 
     [Fact]
