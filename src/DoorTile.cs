@@ -112,7 +112,7 @@ public class DoorTile : Tile, IWorldTile
                 else
                 {
                     playCloseSound.Raise();
-                    if (entityMap.value.GetTile(Vec2To3(tilePos)) is IWorldTile eTile)
+                    if (entityMap.value.GetTile(Vec2To3(tilePos)) is IWorldTile)
                     {
                         EntityController.doorCollisions.Add(tilePos);
                     }

@@ -272,7 +272,7 @@ public class RelicTile : Tile, IWorldTile, ISlimeable
             {
                 if (t.GetEntityCollision(targetPos) == EntityCollision.OPEN)
                 {
-                    if (t is DoorTile && !((DoorTile)t).DoorOpen(targetPos))
+                    if (t is DoorTile door && !door.DoorOpen(targetPos))
                     {
                         return false;
                     }
