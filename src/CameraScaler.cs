@@ -35,15 +35,15 @@ public class CameraScaler : MonoBehaviour
                 cam.orthographicSize = 0.5f * screenHeight;
                 // Bars go top and bottom. Example: room aspect 16/9 on a 4:3 window gives 0.5 × (1
                 // − 0.75) = 0.125 per bar.
-                float rectHeight = 0.5f * (1f - aspect / screenAspect);
-                cam.rect = new Rect(0f, rectHeight, 1f, 1f - rectHeight - rectHeight);
+                float barHeight = 0.5f * (1f - aspect / screenAspect);
+                cam.rect = new Rect(0f, barHeight, 1f, 1f - barHeight - barHeight);
             }
             else
             {
                 cam.orthographicSize = 0.5f * screenHeight;
                 // Bars go left and right, with the same formula inverted.
-                float rectWidth = 0.5f * (1f - screenAspect / aspect);
-                cam.rect = new Rect(rectWidth, 0f, 1f - rectWidth - rectWidth, 1f);
+                float barWidth = 0.5f * (1f - screenAspect / aspect);
+                cam.rect = new Rect(barWidth, 0f, 1f - barWidth - barWidth, 1f);
             }
         }
     }

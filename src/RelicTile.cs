@@ -148,10 +148,10 @@ public class RelicTile : Tile, IWorldTile, ISlimeable
     /// </summary>
     private Vector2Int GetSpawnedPos(Vector2Int pos)
     {
-        if(gemsMoved.TryGetValue(pos, out Vector2Int newPos))
+        if(gemsMoved.TryGetValue(pos, out Vector2Int spawnedPos))
         {
             gemsMoved.Remove(pos);
-            return newPos; 
+            return spawnedPos; 
         }
         else return pos; //gem was spawned here (not moved)
     }
